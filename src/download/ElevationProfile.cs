@@ -87,8 +87,8 @@ namespace SkiingTools
             double[] elevationValue = new double[num];
             double[] distance = new double[num];          
 
-            double deltaX = (endX - startX) / num;
-            double deltaY = (endY - startY) / num;
+            double deltaX = (endX - startX) / (num - 1);
+            double deltaY = (endY - startY) / (num - 1);
             double segmentLength = Math.Sqrt((deltaX * deltaX) + (deltaY * deltaY)); 
 
             //Calc elevation

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using MapWindow.Data;
@@ -48,13 +49,16 @@ namespace SkiingTools.Tests
         private static void AssertRow(string line, double distance, double elevation)
         {
             string[] values = line.Split(',');
-            Assert.Equal(distance, double.Parse(values[0]), 9);
-            Assert.Equal(elevation, double.Parse(values[1]));
+            Assert.Equal(distance, double.Parse(values[0], CultureInfo.InvariantCulture), 9);
+            Assert.Equal(elevation, double.Parse(values[1], CultureInfo.InvariantCulture));
         }
 
-        [Fact]
-        public void ExecuteWritesTheProfileOfTheLine()
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("de-DE")]
+        public void ExecuteWritesTheProfileOfTheLine(string culture)
         {
+            CultureInfo.CurrentCulture = new CultureInfo(culture);
             string csvFileName = Path.Combine(_folder, "profile.csv");
             ElevationProfileTool tool = InitializeTool(csvFileName);
             tool.InputParameters[1].Value = OpenLines(new double[] { 5, 15, 25, 15, 25, 5 });
@@ -63,6 +67,7 @@ namespace SkiingTools.Tests
             string[] lines = File.ReadAllLines(csvFileName);
             Assert.Equal("distance,elevation", lines[0]);
             Assert.Equal(1 + 100 + 99, lines.Length);
+            Assert.All(lines, line => Assert.Equal(2, line.Split(',').Length));
             AssertRow(lines[1], 0, 1);
             AssertRow(lines[100], 20, 3);
             AssertRow(lines[199], 30, 6);
@@ -74,6 +79,8 @@ namespace SkiingTools.Tests
             string csvFileName = Path.Combine(_folder, "profile.csv");
             ElevationProfileTool tool = InitializeTool(csvFileName);
 
+            Assert.False(tool.Execute(null));
+            tool.OutputParameters[0].Value = null;
             Assert.False(tool.Execute(null));
             Assert.False(File.Exists(csvFileName));
         }

@@ -6,6 +6,7 @@ using MapWindow.Tools.Param;
 using MapWindow.Data;
 using MapWindow.Geometries;
 using System.IO;
+using System.Globalization;
 
 namespace SkiingTools
 {
@@ -41,7 +42,7 @@ namespace SkiingTools
         {
             IRaster demRaster = _inputParam[0].Value as IRaster;
             IFeatureSet lineFeatureSet = _inputParam[1].Value as IFeatureSet;
-            string csvFileName =  _outputParam[0].Value.ToString();          
+            string csvFileName =  _outputParam[0].Value?.ToString();          
 
             return Execute(demRaster, lineFeatureSet, csvFileName, cancelProgressHandler);
         }
@@ -115,20 +116,20 @@ namespace SkiingTools
                 for (int i = 0; i < elevationValue.Length; i++)
                 {
                     DataRow myDataRow = table.NewRow();                 
-                    myDataRow[0] = distance[i];
-                    myDataRow[1] = elevationValue[i];
+                    myDataRow[0] = distance[i].ToString(CultureInfo.InvariantCulture);
+                    myDataRow[1] = elevationValue[i].ToString(CultureInfo.InvariantCulture);
                     table.Rows.Add(myDataRow);            
                 }
             }
             else
             {
                 int count = table.Rows.Count-1;
-                double dist = Convert.ToDouble(table.Rows[count][0]);
+                double dist = Convert.ToDouble(table.Rows[count][0], CultureInfo.InvariantCulture);
                 for (int i = 1; i < elevationValue.Length; i++)
                 {
                     DataRow myDataRow = table.NewRow();
-                    myDataRow[0] = distance[i] + dist;
-                    myDataRow[1] = elevationValue[i];
+                    myDataRow[0] = (distance[i] + dist).ToString(CultureInfo.InvariantCulture);
+                    myDataRow[1] = elevationValue[i].ToString(CultureInfo.InvariantCulture);
                     table.Rows.Add(myDataRow);
                 }
             }
